@@ -1,0 +1,9 @@
+namespace DalmeRia.ServiceInterface.MailProcessor
+{
+    public interface IMailProcessorFactory
+    {
+        MailEncoder CreateMailEncoder();
+
+        MailDecoder CreateMailDecoder();
+    }
+}

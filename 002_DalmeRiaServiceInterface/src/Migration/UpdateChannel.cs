@@ -1,0 +1,7 @@
+namespace DalmeRia.ServiceInterface.Migration;
+
+public enum UpdateChannel
+{
+    Stable,
+    Beta
+}

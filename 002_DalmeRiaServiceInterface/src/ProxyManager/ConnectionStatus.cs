@@ -1,0 +1,8 @@
+namespace DalmeRia.ServiceInterface.ProxyManager;
+
+public enum ConnectionStatus
+{
+    Connected,
+    NotConnected,
+    ProxyAuthenticationRequired
+}

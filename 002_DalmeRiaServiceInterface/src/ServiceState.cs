@@ -1,0 +1,11 @@
+namespace DalmeRia.ServiceInterface
+{
+    public enum ServiceState
+    {
+        Unknown,
+        Starting,
+        Ready,
+        Stopping,
+        Terminated
+    }
+}

@@ -1,0 +1,8 @@
+namespace DalmeRia.ServiceInterface.Settings;
+
+public enum HttpProxySettingsType
+{
+    SystemDefault,
+    NoProxy,
+    CustomProxy
+}

@@ -1,0 +1,10 @@
+namespace DalmeRia.ServiceInterface.Settings;
+
+public interface IServiceSettingsFile
+{
+    ServiceSettings Config { get; }
+    
+    void LoadConfig();
+    
+    void SaveConfig();
+}

@@ -1,0 +1,6 @@
+namespace Fennedor.Client;
+
+public class GetTwoFactorAuthStatusResponse
+{
+    public virtual bool Enabled { get; set; }
+}

@@ -1,0 +1,11 @@
+namespace DalmeRia.ServiceModel
+{
+    /// <summary>
+    /// Stable is the default value.
+    /// </summary>
+    public enum UpdateChannel
+    {
+        Stable,
+        Beta
+    }
+}
