@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;
 using ServiceStack;
-using ServiceStack.DataAnnotations;
 
 namespace Fennedor.Client
 {

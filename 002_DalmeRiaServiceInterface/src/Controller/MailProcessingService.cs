@@ -51,7 +51,7 @@ public class MailProcessingService : BaseService
             return result;
         }
 
-        if (request.OutputType == EncryptMailOutputType.TransportEmail)
+        if (request.OutputType == EncryptMailOutputType.TransportMail)
         {
             object result = await CreateTransportMessage(context, outFilename);
             

@@ -11,9 +11,6 @@ using Solterix.Logging;
 using Serilog;
 using ServiceStack;
 using ServiceStack.Configuration;
-using ServiceStack.DataAnnotations;
-using ServiceStack.Host;
-using ServiceStack.Messaging;
 using ServiceStack.NativeTypes.TypeScript;
 using ServiceStack.Text;
 using ServiceStack.Web;
@@ -22,6 +19,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using ILogger = Microsoft.Extensions.Logging.ILogger;
 
+[assembly: HostingStartup(typeof(DalmeRia.AppHost))]
 namespace DalmeRia
 {
     /// <summary>

@@ -6,6 +6,7 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
 using Solterix.Logging;
 
+[assembly: HostingStartup(typeof(Solterix.NetCore.Modules.ConfigurationInjection))]
 namespace Solterix.NetCore.Modules;
 
 public class ConfigurationInjection : IHostingStartup

@@ -5,12 +5,15 @@ using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Solterix.Logging;
+using DalmeRia.ServiceInterface.Auth;
 using DalmeRia.ServiceInterface.Settings;
+using Fennedor.Client;
 using ServiceStack;
 using ServiceStack.Auth;
 using ServiceStack.Caching;
 using ServiceStack.Configuration;
 
+[assembly: HostingStartup(typeof(Solterix.NetCore.Modules.ConfigureAuth))]
 namespace Solterix.NetCore.Modules;
 
 public class ConfigureAuth : IHostingStartup, IConfigureAppHost
@@ -34,6 +37,7 @@ public class ConfigureAuth : IHostingStartup, IConfigureAppHost
       new IAuthProvider[]
       {
         apiKeyAuthProvider,
+        new DalmeRiaAuthProvider(appHost.Resolve<IFennedorSessionManager>()),
       });
 
     appHost.Plugins.Add(authFeature);

@@ -15,7 +15,9 @@ using DalmeRia.ServiceInterface.ProxyManager;
 using DalmeRia.ServiceInterface.Settings;
 using DalmeRia.ServiceInterface.Utils;
 using ServiceStack;
+using DeviceInfo = DalmeRia.ServiceInterface.Utils.DeviceInfo;
 
+[assembly: HostingStartup(typeof(Solterix.NetCore.Modules.ConfigureServices))]
 namespace Solterix.NetCore.Modules;
 
 public class ConfigureServices : IHostingStartup, IConfigureAppHost

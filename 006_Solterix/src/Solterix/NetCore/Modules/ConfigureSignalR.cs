@@ -4,6 +4,7 @@ using Microsoft.Extensions.Logging;
 using Solterix.Logging;
 using Solterix.SignalR;
 
+[assembly: HostingStartup(typeof(Solterix.NetCore.Modules.ConfigureSignalR))]
 namespace Solterix.NetCore.Modules;
 
 public class ConfigureSignalR : IHostingStartup

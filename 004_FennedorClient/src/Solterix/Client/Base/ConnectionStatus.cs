@@ -1,0 +1,8 @@
+namespace Solterix.Client.Base
+{
+    public enum ConnectionStatus
+    {
+        NotConnected,
+        Connected
+    }
+}

@@ -1,0 +1,41 @@
+// Stand-in for the ServiceStack.Interfaces attributes that the request DTOs carry: only the members
+// that this project's files set. Written from those callers; not ServiceStack's own code.
+using System;
+
+namespace ServiceStack
+{
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+    public class RouteAttribute : Attribute
+    {
+        public RouteAttribute(string path) : this(path, null) { }
+
+        public RouteAttribute(string path, string verbs)
+        {
+            Path = path;
+            Verbs = verbs;
+        }
+
+        public string Path { get; set; }
+
+        /// <summary>Comma separated HTTP verbs; null or empty allows every verb.</summary>
+        public string Verbs { get; set; }
+
+        public string Notes { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
+    public class TagAttribute : Attribute
+    {
+        public TagAttribute(string name) => Name = name;
+
+        public string Name { get; set; }
+    }
+
+    [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]
+    public class ApiMemberAttribute : Attribute
+    {
+        public bool IsRequired { get; set; }
+
+        public string Description { get; set; }
+    }
+}
