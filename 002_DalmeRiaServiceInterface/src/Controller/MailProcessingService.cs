@@ -39,7 +39,8 @@ public class MailProcessingService : BaseService
         DesktopService.Current.CheckReadyState();
         
         string outFilename = string.IsNullOrEmpty(request.OutFilename) ? Path.GetTempFileName() : request.OutFilename;
-        EncryptionContext context = await EncryptMail(request, outFilename);
+        // Only the raw files go to OutFilename; a transport mail is written there from the encrypted file.
+        EncryptionContext context = await EncryptMail(request, request.OutputType == EncryptMailOutputType.RawFiles ? outFilename : Path.GetTempFileName());
 
         if (request.SendAfterEncryption == true)
         {

@@ -38,4 +38,13 @@ namespace ServiceStack
 
         public string Description { get; set; }
     }
+
+    /// <summary>
+    /// On a service method, a service class or a request DTO: the request needs a signed-in session
+    /// (an API key as "Authorization: Bearer", or the session cookie from /auth/credentials), else 401.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method, Inherited = true)]
+    public class AuthenticateAttribute : Attribute
+    {
+    }
 }

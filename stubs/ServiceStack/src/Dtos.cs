@@ -1,5 +1,7 @@
 // Stand-in for the ServiceStack.Interfaces marker interfaces and common DTOs that the request DTOs use.
 // Written from this project's callers; not ServiceStack's own code.
+using System.Collections.Generic;
+
 namespace ServiceStack
 {
     /// <summary>A request DTO whose service answers with a <typeparamref name="T"/>.</summary>
@@ -22,6 +24,44 @@ namespace ServiceStack
 
     public class EmptyResponse
     {
+        public ResponseStatus ResponseStatus { get; set; }
+    }
+
+    /// <summary>The body of an error answer: <c>{"responseStatus":{"errorCode":..,"message":..}}</c>.</summary>
+    public class ErrorResponse
+    {
+        public ResponseStatus ResponseStatus { get; set; }
+    }
+
+    /// <summary>
+    /// Sign in with the provider named in the path (<c>POST /auth/credentials</c> with user name and
+    /// password), or sign out with <c>POST /auth/logout</c>.
+    /// </summary>
+    [Route("/auth/{provider}")]
+    public class Authenticate : IReturn<AuthenticateResponse>, IPost
+    {
+        public string provider { get; set; }
+
+        public string UserName { get; set; }
+
+        public string Password { get; set; }
+
+        public bool? RememberMe { get; set; }
+
+        /// <summary>Extra sign-in details; they reach the provider as its authInfo.</summary>
+        public Dictionary<string, string> Meta { get; set; }
+    }
+
+    public class AuthenticateResponse
+    {
+        public string UserId { get; set; }
+
+        public string SessionId { get; set; }
+
+        public string UserName { get; set; }
+
+        public string DisplayName { get; set; }
+
         public ResponseStatus ResponseStatus { get; set; }
     }
 }

@@ -39,11 +39,11 @@ namespace Fennedor.Common
         }
 
         /// <summary>
-        /// The master key, which signs.
+        /// The secret key ring; its master key signs.
         /// </summary>
-        public PgpSecretKey GetSecretKey()
+        public PgpSecretKeyRing GetSecretKey()
         {
-            return _secretKeyRing?.GetSecretKey();
+            return _secretKeyRing;
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace Fennedor.Common
                 throw new PgpException("A key ring without encryption key was given");
             }
 
-            var signingKey = sender.GetSecretKey();
+            var signingKey = sender.GetSecretKey().GetSecretKey();
             var signatureGenerator = new PgpSignatureGenerator(signingKey.PublicKey.Algorithm, HashAlgorithmTag.Sha256);
             signatureGenerator.InitSign(PgpSignature.BinaryDocument, sender.ExtractPrivateKey(signingKey));
 
@@ -70,7 +70,7 @@ namespace Fennedor.Common
                 encryptedDataGenerator.AddMethodUtf8(oneTimeEncryptionKey.ToCharArray(), HashAlgorithmTag.Sha256);
             }
 
-            using (var armoredStream = new ArmoredOutputStream(outStream))
+            using (var armoredStream = new ArmoredOutputStream(outStream, false))
             {
                 using (var encryptedStream = encryptedDataGenerator.Open(armoredStream, new byte[BufferSize]))
                 using (var compressedStream = new PgpCompressedDataGenerator(CompressionAlgorithmTag.Zip).Open(encryptedStream, new byte[BufferSize]))

@@ -17,7 +17,7 @@ namespace Fennedor.Common
             var data = Encoding.UTF8.GetBytes(text);
             using (var memoryStream = new MemoryStream())
             {
-                using (var armoredStream = new ArmoredOutputStream(memoryStream))
+                using (var armoredStream = new ArmoredOutputStream(memoryStream, false))
                 {
                     var encryptedDataGenerator = new PgpEncryptedDataGenerator(SymmetricKeyAlgorithmTag.Aes256, true, new SecureRandom());
                     encryptedDataGenerator.AddMethod(publicKey);

@@ -31,7 +31,7 @@ namespace Solterix.Pgp
             var masterKey = new PgpKeyPair(PublicKeyAlgorithmTag.RsaGeneral, keyPairGenerator.GenerateKeyPair(), DateTime.UtcNow);
 
             var hashedPackets = new PgpSignatureSubpacketGenerator();
-            hashedPackets.SetKeyFlags(false, KeyFlags.CertifyOther | KeyFlags.SignData | KeyFlags.EncryptComms | KeyFlags.EncryptStorage);
+            hashedPackets.SetKeyFlags(false, PgpKeyFlags.CanCertify | PgpKeyFlags.CanSign | PgpKeyFlags.CanEncryptCommunications | PgpKeyFlags.CanEncryptStorage);
             hashedPackets.SetPreferredSymmetricAlgorithms(false, new[] { (int)SymmetricKeyAlgorithmTag.Aes256, (int)SymmetricKeyAlgorithmTag.Aes128 });
             hashedPackets.SetPreferredHashAlgorithms(false, new[] { (int)HashAlgorithmTag.Sha256, (int)HashAlgorithmTag.Sha512 });
             hashedPackets.SetPreferredCompressionAlgorithms(false, new[] { (int)CompressionAlgorithmTag.Zip, (int)CompressionAlgorithmTag.Uncompressed });

@@ -101,14 +101,14 @@ namespace Solterix.Pgp
                 .Where(signature => signature.HasSubpackets)
                 .Select(signature => signature.GetHashedSubPackets().GetKeyFlags())
                 .FirstOrDefault(flags => flags != 0);
-            return keyFlags == 0 || (keyFlags & (KeyFlags.EncryptComms | KeyFlags.EncryptStorage)) != 0;
+            return keyFlags == 0 || (keyFlags & (PgpKeyFlags.CanEncryptCommunications | PgpKeyFlags.CanEncryptStorage)) != 0;
         }
 
         private static string Armor(byte[] encoded)
         {
             using (var memoryStream = new MemoryStream())
             {
-                using (var armoredStream = new ArmoredOutputStream(memoryStream))
+                using (var armoredStream = new ArmoredOutputStream(memoryStream, false))
                 {
                     armoredStream.Write(encoded, 0, encoded.Length);
                 }

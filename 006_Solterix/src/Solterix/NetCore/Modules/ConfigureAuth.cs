@@ -7,7 +7,6 @@ using Microsoft.Extensions.Logging;
 using Solterix.Logging;
 using DalmeRia.ServiceInterface.Auth;
 using DalmeRia.ServiceInterface.Settings;
-using Fennedor.Client;
 using ServiceStack;
 using ServiceStack.Auth;
 using ServiceStack.Caching;
@@ -37,7 +36,7 @@ public class ConfigureAuth : IHostingStartup, IConfigureAppHost
       new IAuthProvider[]
       {
         apiKeyAuthProvider,
-        new DalmeRiaAuthProvider(appHost.Resolve<IFennedorSessionManager>()),
+        new DalmeRiaAuthProvider(appHost.Resolve<Fennedor.Client.IFennedorSessionManager>()),
       });
 
     appHost.Plugins.Add(authFeature);
