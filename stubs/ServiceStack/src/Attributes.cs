@@ -15,7 +15,7 @@ namespace ServiceStack
             Verbs = verbs;
         }
 
-        public string Path { get; set; }
+        public string Path { get; }
 
         /// <summary>Comma separated HTTP verbs; null or empty allows every verb.</summary>
         public string Verbs { get; set; }
@@ -26,9 +26,9 @@ namespace ServiceStack
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public class TagAttribute : Attribute
     {
-        public TagAttribute(string name) => Name = name;
-
-        public string Name { get; set; }
+        public TagAttribute(string name)
+        {
+        }
     }
 
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field)]

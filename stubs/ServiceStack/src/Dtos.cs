@@ -24,7 +24,6 @@ namespace ServiceStack
 
     public class EmptyResponse
     {
-        public ResponseStatus ResponseStatus { get; set; }
     }
 
     /// <summary>The body of an error answer: <c>{"responseStatus":{"errorCode":..,"message":..}}</c>.</summary>
@@ -46,22 +45,14 @@ namespace ServiceStack
 
         public string Password { get; set; }
 
-        public bool? RememberMe { get; set; }
-
         /// <summary>Extra sign-in details; they reach the provider as its authInfo.</summary>
         public Dictionary<string, string> Meta { get; set; }
     }
 
     public class AuthenticateResponse
     {
-        public string UserId { get; set; }
-
         public string SessionId { get; set; }
 
         public string UserName { get; set; }
-
-        public string DisplayName { get; set; }
-
-        public ResponseStatus ResponseStatus { get; set; }
     }
 }

@@ -43,7 +43,7 @@ public class FennedorClientTests
         await CreateAccount(address, "right");
 
         var client = new FennedorClient(address, Cloud.Url);
-        await Assert.ThrowsAsync<WebServiceException>(() => client.AuthenticateAsync(address, "wrong"));
+        Assert.Equal(401, (await Assert.ThrowsAsync<WebServiceException>(() => client.AuthenticateAsync(address, "wrong"))).StatusCode);
         Assert.False(client.IsAuthenticated);
 
         await client.AuthenticateAsync(address, "right");
@@ -94,7 +94,7 @@ public class FennedorClientTests
 
         await bob.DeleteMailAsync(item.Id);
         Assert.Empty((await bob.GetInboxAsync()).Rows);
-        await Assert.ThrowsAsync<WebServiceException>(() => bob.GetMailAsync(item.Id));
+        Assert.Equal("KeyNotFoundException", (await Assert.ThrowsAsync<WebServiceException>(() => bob.GetMailAsync(item.Id))).ErrorCode);
     }
 
     [Fact]

@@ -18,6 +18,9 @@ namespace ServiceStack.Auth
 
         private const string SessionItemKey = "__session";
 
+        /// <summary>How long a saved session lives when its provider sets no SessionExpiry.</summary>
+        private static readonly TimeSpan DefaultSessionExpiry = TimeSpan.FromDays(14);
+
         private ICacheClient cache;
 
         public AuthFeature(Func<IAuthSession> sessionFactory, params IAuthProvider[] authProviders)
@@ -30,43 +33,36 @@ namespace ServiceStack.Auth
 
         public IAuthProvider[] AuthProviders { get; }
 
-        public IAuthEvents AuthEvents { get; set; } = new AuthEvents();
-
-        /// <summary>How long a saved session lives when its provider sets no SessionExpiry.</summary>
-        public TimeSpan SessionExpiry { get; set; } = TimeSpan.FromDays(14);
-
-        internal IAppHost AppHost { get; private set; }
+        internal ServiceStackHost Host { get; private set; }
 
         /// <summary>The registered ICacheClient, or an own in-memory one.</summary>
-        internal ICacheClient Cache => cache ??= AppHost?.TryResolve<ICacheClient>() ?? new MemoryCacheClient();
+        internal ICacheClient Cache => cache ??= Host.Container.TryResolve(typeof(ICacheClient)) as ICacheClient ?? new MemoryCacheClient();
 
         /// <summary>Links the providers to this feature and adds POST /auth/{provider}.</summary>
         public void Register(IAppHost appHost)
         {
-            AppHost = appHost;
+            Host = (ServiceStackHost)appHost;
             foreach (var provider in AuthProviders.OfType<AuthProvider>())
             {
                 provider.Feature = this;
             }
 
-            appHost.RegisterService(typeof(AuthenticateService));
+            Host.RegisterService(typeof(AuthenticateService));
         }
+
+        /// <summary>The AuthFeature of the request's host, if it has one.</summary>
+        internal static AuthFeature Of(IRequest request) =>
+            ((NetCoreRequest)request).Host.Plugins.OfType<AuthFeature>().FirstOrDefault();
 
         /// <summary>The request's session: from its API key, else from its session cookie; null if neither.</summary>
         internal static IAuthSession GetSession(IRequest request)
         {
-            if (request == null)
-            {
-                return null;
-            }
-
             if (request.Items.TryGetValue(SessionItemKey, out var known))
             {
                 return known as IAuthSession;
             }
 
-            var host = (request as NetCoreRequest)?.Host ?? ServiceStackHost.Instance;
-            var session = host?.GetPlugin<AuthFeature>()?.LoadSession(request);
+            var session = Of(request)?.LoadSession(request);
             request.Items[SessionItemKey] = session;
             return session;
         }
@@ -76,8 +72,7 @@ namespace ServiceStack.Auth
         internal void SaveSession(IRequest request, IAuthSession session, TimeSpan? expiry)
         {
             session.Id ??= CreateSessionId();
-            session.LastModified = DateTime.UtcNow;
-            Cache.Set(SessionKey(session.Id), session, expiry ?? SessionExpiry);
+            Cache.Set(SessionKey(session.Id), session, expiry ?? DefaultSessionExpiry);
             request.Items[SessionItemKey] = session;
 
             var response = request.OriginalRequest.HttpContext.Response;
@@ -88,35 +83,32 @@ namespace ServiceStack.Auth
                     Path = "/",
                     HttpOnly = true,
                     IsEssential = true,
-                    Secure = request.IsSecureConnection,
-                    SameSite = AppHost?.Config.UseSameSiteCookies == true ? SameSiteMode.Strict : SameSiteMode.Unspecified,
+                    Secure = request.OriginalRequest.IsHttps,
+                    SameSite = Host.Config.UseSameSiteCookies ? SameSiteMode.Strict : SameSiteMode.Unspecified,
                 });
             }
         }
 
         /// <summary>Forgets the cookie's session (kept for a new sign-in: only the cache entry goes).</summary>
-        internal IAuthSession RemoveSession(IRequest request, bool deleteCookie)
+        internal void RemoveSession(IRequest request, bool deleteCookie)
         {
             request.Items.Remove(SessionItemKey);
             var sessionId = request.OriginalRequest.Cookies[SessionCookieName];
             if (string.IsNullOrEmpty(sessionId))
             {
-                return null;
+                return;
             }
 
-            var session = Cache.Get<IAuthSession>(SessionKey(sessionId));
             Cache.Remove(SessionKey(sessionId));
             if (deleteCookie && !request.OriginalRequest.HttpContext.Response.HasStarted)
             {
                 request.OriginalRequest.HttpContext.Response.Cookies.Delete(SessionCookieName, new CookieOptions { Path = "/" });
             }
-
-            return session;
         }
 
         private IAuthSession LoadSession(IRequest request)
         {
-            var authorization = request.GetHeader("Authorization");
+            string authorization = request.OriginalRequest.Headers.Authorization;
             if (authorization != null && authorization.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase))
             {
                 var key = authorization.Substring("Bearer ".Length).Trim();
@@ -144,16 +136,11 @@ namespace ServiceStack.Auth
     {
         public async Task<object> Post(Authenticate request)
         {
-            var feature = ((NetCoreRequest)Request).Host.GetPlugin<AuthFeature>();
+            var feature = AuthFeature.Of(Request);
 
             if (string.Equals(request.provider, "logout", StringComparison.OrdinalIgnoreCase))
             {
-                var ended = feature.RemoveSession(Request, deleteCookie: true);
-                if (ended != null)
-                {
-                    feature.AuthEvents.OnLogout(Request, ended, this);
-                }
-
+                feature.RemoveSession(Request, deleteCookie: true);
                 return new AuthenticateResponse();
             }
 

@@ -11,11 +11,9 @@ namespace ServiceStack.Caching
         /// <summary>The value under the key, or the default when it is missing, expired or of another type.</summary>
         T Get<T>(string key);
 
-        bool Set<T>(string key, T value);
+        void Set<T>(string key, T value, TimeSpan expiresIn);
 
-        bool Set<T>(string key, T value, TimeSpan expiresIn);
-
-        bool Remove(string key);
+        void Remove(string key);
     }
 
     /// <summary>An in-process cache; values are kept as they are (not copied) until they expire.</summary>
@@ -30,7 +28,7 @@ namespace ServiceStack.Caching
                 return default;
             }
 
-            if (entry.ExpiresAt.HasValue && entry.ExpiresAt.Value <= DateTime.UtcNow)
+            if (entry.ExpiresAt <= DateTime.UtcNow)
             {
                 entries.TryRemove(key, out _);
                 return default;
@@ -39,23 +37,14 @@ namespace ServiceStack.Caching
             return entry.Value is T value ? value : default;
         }
 
-        public bool Set<T>(string key, T value)
-        {
-            entries[key] = new Entry(value, null);
-            return true;
-        }
-
-        public bool Set<T>(string key, T value, TimeSpan expiresIn)
-        {
+        public void Set<T>(string key, T value, TimeSpan expiresIn) =>
             entries[key] = new Entry(value, DateTime.UtcNow + expiresIn);
-            return true;
-        }
 
-        public bool Remove(string key) => entries.TryRemove(key, out _);
+        public void Remove(string key) => entries.TryRemove(key, out _);
 
         private sealed class Entry
         {
-            public Entry(object value, DateTime? expiresAt)
+            public Entry(object value, DateTime expiresAt)
             {
                 Value = value;
                 ExpiresAt = expiresAt;
@@ -63,7 +52,7 @@ namespace ServiceStack.Caching
 
             public object Value { get; }
 
-            public DateTime? ExpiresAt { get; }
+            public DateTime ExpiresAt { get; }
         }
     }
 }

@@ -11,27 +11,13 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 using ServiceStack.Text;
 
 namespace ServiceStack
 {
-    public interface IServiceClient : IDisposable
+    public interface IServiceClient
     {
-        string BaseUri { get; }
-
-        TResponse Send<TResponse>(IReturn<TResponse> request);
-
-        Task<TResponse> SendAsync<TResponse>(IReturn<TResponse> request, CancellationToken token = default);
-
-        void Send(IReturnVoid request);
-
-        Task SendAsync(IReturnVoid request, CancellationToken token = default);
-
-        TResponse PostFilesWithRequest<TResponse>(object request, IEnumerable<UploadFile> files);
-
-        Task<TResponse> PostFilesWithRequestAsync<TResponse>(object request, IEnumerable<UploadFile> files, CancellationToken token = default);
     }
 
     /// <summary>A file for PostFilesWithRequest; the stream is read from its position and not closed.</summary>
@@ -46,13 +32,10 @@ namespace ServiceStack
 
         public string FileName { get; set; }
 
-        /// <summary>The form part's name; the file name when not set.</summary>
-        public string FieldName { get; set; }
-
         public string ContentType { get; set; }
     }
 
-    /// <summary>A non-2xx answer: its status code and the error code and message of its responseStatus.</summary>
+    /// <summary>A non-2xx answer; the message is the responseStatus message, else the body text, else the reason phrase.</summary>
     public class WebServiceException : Exception
     {
         public WebServiceException(string message)
@@ -62,17 +45,10 @@ namespace ServiceStack
 
         public int StatusCode { get; set; }
 
-        public string StatusDescription { get; set; }
-
         /// <summary>The responseStatus errorCode (the server's exception type), else the HTTP status name.</summary>
         public string ErrorCode { get; set; }
 
-        /// <summary>The responseStatus message, else the body text, else the reason phrase.</summary>
-        public string ErrorMessage { get; set; }
-
-        public string ResponseBody { get; set; }
-
-        public ResponseStatus ResponseStatus { get; set; }
+        public string ErrorMessage => Message;
     }
 
     /// <summary>
@@ -83,6 +59,7 @@ namespace ServiceStack
     public abstract class ServiceClientBase : IServiceClient
     {
         private readonly HttpClient httpClient;
+        private readonly string baseUri;
 
         protected ServiceClientBase(string baseUri)
         {
@@ -91,10 +68,11 @@ namespace ServiceStack
                 throw new ArgumentNullException(nameof(baseUri));
             }
 
-            BaseUri = baseUri.TrimEnd('/');
+            this.baseUri = baseUri.TrimEnd('/');
             var handler = new HttpClientHandler
             {
-                CookieContainer = CookieContainer,
+                // The cookies of this client, such as the session cookie of /auth/credentials.
+                CookieContainer = new CookieContainer(),
                 UseCookies = true,
                 UseProxy = true,
                 Proxy = new DefaultProxy(),
@@ -102,40 +80,23 @@ namespace ServiceStack
             httpClient = new HttpClient(handler);
         }
 
-        public string BaseUri { get; }
-
-        /// <summary>The cookies of this client, such as the session cookie of /auth/credentials.</summary>
-        public CookieContainer CookieContainer { get; } = new CookieContainer();
-
-        /// <summary>When set, sent as "Authorization: Bearer" (for example an API key).</summary>
-        public string BearerToken { get; set; }
-
-        public TimeSpan Timeout
-        {
-            get => httpClient.Timeout;
-            set => httpClient.Timeout = value;
-        }
-
         public TResponse Send<TResponse>(IReturn<TResponse> request) =>
             SendAsync(request).ConfigureAwait(false).GetAwaiter().GetResult();
 
-        public Task<TResponse> SendAsync<TResponse>(IReturn<TResponse> request, CancellationToken token = default) =>
-            SendRequestAsync<TResponse>(request, token);
+        public Task<TResponse> SendAsync<TResponse>(IReturn<TResponse> request) =>
+            SendRequestAsync<TResponse>(request);
 
         public void Send(IReturnVoid request) =>
             SendAsync(request).ConfigureAwait(false).GetAwaiter().GetResult();
 
-        public Task SendAsync(IReturnVoid request, CancellationToken token = default) =>
-            SendRequestAsync<byte[]>(request, token);
+        public Task SendAsync(IReturnVoid request) =>
+            SendRequestAsync<byte[]>(request);
 
         /// <summary>
         /// POSTs multipart/form-data to the request's route: its properties as form fields and each file
-        /// as a part named by its FieldName or FileName.
+        /// as a part named by its FileName.
         /// </summary>
-        public TResponse PostFilesWithRequest<TResponse>(object request, IEnumerable<UploadFile> files) =>
-            PostFilesWithRequestAsync<TResponse>(request, files).ConfigureAwait(false).GetAwaiter().GetResult();
-
-        public async Task<TResponse> PostFilesWithRequestAsync<TResponse>(object request, IEnumerable<UploadFile> files, CancellationToken token = default)
+        public TResponse PostFilesWithRequest<TResponse>(object request, IEnumerable<UploadFile> files)
         {
             var target = ClientRoute.Resolve(request, "POST");
             var content = new MultipartFormDataContent();
@@ -149,32 +110,18 @@ namespace ServiceStack
                 var part = new StreamContent(file.Stream);
                 part.Headers.ContentType = MediaTypeHeaderValue.Parse(file.ContentType ?? MimeTypes.Binary);
                 var fileName = file.FileName ?? "file";
-                content.Add(part, file.FieldName ?? fileName, fileName);
+                content.Add(part, fileName, fileName);
             }
 
             // Not disposed: disposing the content would close the caller's streams.
-            var message = new HttpRequestMessage(HttpMethod.Post, BaseUri + target.Path) { Content = content };
-            return await SendMessageAsync<TResponse>(message, token).ConfigureAwait(false);
+            var message = new HttpRequestMessage(HttpMethod.Post, baseUri + target.Path) { Content = content };
+            return SendMessageAsync<TResponse>(message).ConfigureAwait(false).GetAwaiter().GetResult();
         }
 
-        public void Dispose()
-        {
-            Dispose(true);
-            GC.SuppressFinalize(this);
-        }
-
-        protected virtual void Dispose(bool disposing)
-        {
-            if (disposing)
-            {
-                httpClient.Dispose();
-            }
-        }
-
-        private async Task<TResponse> SendRequestAsync<TResponse>(object request, CancellationToken token)
+        private async Task<TResponse> SendRequestAsync<TResponse>(object request)
         {
             var target = ClientRoute.Resolve(request, null);
-            var url = BaseUri + target.Path;
+            var url = baseUri + target.Path;
             using var message = new HttpRequestMessage(new HttpMethod(target.Verb), url);
             if (target.Verb == "GET" || target.Verb == "DELETE" || target.Verb == "HEAD")
             {
@@ -191,29 +138,24 @@ namespace ServiceStack
                 message.Content = new StringContent(json, Encoding.UTF8, MimeTypes.Json);
             }
 
-            return await SendMessageAsync<TResponse>(message, token).ConfigureAwait(false);
+            return await SendMessageAsync<TResponse>(message).ConfigureAwait(false);
         }
 
-        private async Task<TResponse> SendMessageAsync<TResponse>(HttpRequestMessage message, CancellationToken token)
+        private async Task<TResponse> SendMessageAsync<TResponse>(HttpRequestMessage message)
         {
             message.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue(MimeTypes.Json));
-            if (!string.IsNullOrEmpty(BearerToken))
-            {
-                message.Headers.Authorization = new AuthenticationHeaderValue("Bearer", BearerToken);
-            }
-
-            using var response = await httpClient.SendAsync(message, token).ConfigureAwait(false);
+            using var response = await httpClient.SendAsync(message).ConfigureAwait(false);
             if (!response.IsSuccessStatusCode)
             {
-                throw await CreateExceptionAsync(response, token).ConfigureAwait(false);
+                throw await CreateExceptionAsync(response).ConfigureAwait(false);
             }
 
             if (typeof(TResponse) == typeof(byte[]))
             {
-                return (TResponse)(object)await response.Content.ReadAsByteArrayAsync(token).ConfigureAwait(false);
+                return (TResponse)(object)await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
             }
 
-            var body = await response.Content.ReadAsStringAsync(token).ConfigureAwait(false);
+            var body = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
             if (typeof(TResponse) == typeof(string))
             {
                 return (TResponse)(object)body;
@@ -222,9 +164,9 @@ namespace ServiceStack
             return string.IsNullOrWhiteSpace(body) ? default : JsonSerializer.DeserializeFromString<TResponse>(body);
         }
 
-        private static async Task<WebServiceException> CreateExceptionAsync(HttpResponseMessage response, CancellationToken token)
+        private static async Task<WebServiceException> CreateExceptionAsync(HttpResponseMessage response)
         {
-            var body = await response.Content.ReadAsStringAsync(token).ConfigureAwait(false);
+            var body = await response.Content.ReadAsStringAsync().ConfigureAwait(false);
             ResponseStatus status = null;
             if (body.TrimStart().StartsWith("{", StringComparison.Ordinal))
             {
@@ -242,11 +184,7 @@ namespace ServiceStack
             return new WebServiceException(errorMessage ?? response.StatusCode.ToString())
             {
                 StatusCode = (int)response.StatusCode,
-                StatusDescription = response.ReasonPhrase,
                 ErrorCode = status?.ErrorCode ?? response.StatusCode.ToString(),
-                ErrorMessage = errorMessage,
-                ResponseBody = body,
-                ResponseStatus = status,
             };
         }
 

@@ -1,25 +1,16 @@
 // Stand-in for ServiceStack's Funq container, written from this project's callers (AppHost.Configure
-// takes one): not ServiceStack's own code. It answers from instances registered on it, then from the
-// ASP.NET Core services of the application.
+// takes one): not ServiceStack's own code. It answers from the ASP.NET Core services of the application.
 using System;
-using System.Collections.Concurrent;
 
 namespace Funq
 {
     public class Container
     {
-        private readonly ConcurrentDictionary<Type, object> instances = new ConcurrentDictionary<Type, object>();
         private readonly IServiceProvider services;
 
         public Container(IServiceProvider services)
         {
             this.services = services;
-        }
-
-        /// <summary>Registers a singleton that Resolve and the services' property injection hand out.</summary>
-        public void Register<T>(T instance)
-        {
-            instances[typeof(T)] = instance;
         }
 
         public T Resolve<T>()
@@ -33,25 +24,8 @@ namespace Funq
             return (T)value;
         }
 
-        public T TryResolve<T>()
-        {
-            return (T)TryResolve(typeof(T));
-        }
-
-        public object TryResolve(Type type)
-        {
-            return TryResolve(type, services);
-        }
-
-        /// <summary>Looks in this container, then in the given (for example the request's) services.</summary>
-        internal object TryResolve(Type type, IServiceProvider scopedServices)
-        {
-            if (instances.TryGetValue(type, out var instance))
-            {
-                return instance;
-            }
-
-            return (scopedServices ?? services)?.GetService(type);
-        }
+        /// <summary>Looks in the given (for example the request's) services, else in the application's.</summary>
+        internal object TryResolve(Type type, IServiceProvider scopedServices = null) =>
+            (scopedServices ?? services)?.GetService(type);
     }
 }

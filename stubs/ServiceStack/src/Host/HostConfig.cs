@@ -7,10 +7,8 @@ namespace ServiceStack
     [Flags]
     public enum Feature
     {
-        None = 0,
         Metadata = 1 << 0,
-        Json = 1 << 1,
-        All = Metadata | Json,
+        All = ~0,
     }
 
     public static class FeatureExtensions
@@ -22,7 +20,7 @@ namespace ServiceStack
     public class HostConfig
     {
         /// <summary>Answers are JSON; other content types are not served by this host.</summary>
-        public string DefaultContentType { get; set; } = "application/json";
+        public string DefaultContentType { get; set; }
 
         /// <summary>Kept for the caller; this host redirects nothing (unmatched paths go to the next middleware).</summary>
         public string DefaultRedirectPath { get; set; }
@@ -37,6 +35,6 @@ namespace ServiceStack
         public bool UseCamelCase { get; set; }
 
         /// <summary>Kept for the caller; this host serves no metadata pages either way.</summary>
-        public Feature EnableFeatures { get; set; } = Feature.All;
+        public Feature EnableFeatures { get; set; }
     }
 }

@@ -4,29 +4,11 @@ using Microsoft.Extensions.Configuration;
 
 namespace ServiceStack.Configuration
 {
-    public interface IAppSettings
-    {
-        bool Exists(string key);
-
-        string GetString(string name);
-
-        T Get<T>(string name, T defaultValue);
-    }
-
-    /// <summary>App settings read from the ASP.NET Core configuration ("Section:Key" names).</summary>
-    public class NetCoreAppSettings : IAppSettings
+    /// <summary>App settings from the ASP.NET Core configuration; nothing here reads them.</summary>
+    public class NetCoreAppSettings
     {
         public NetCoreAppSettings(IConfiguration configuration)
         {
-            Configuration = configuration;
         }
-
-        public IConfiguration Configuration { get; }
-
-        public bool Exists(string key) => Configuration[key] != null;
-
-        public string GetString(string name) => Configuration[name];
-
-        public T Get<T>(string name, T defaultValue) => Configuration.GetValue(name, defaultValue);
     }
 }

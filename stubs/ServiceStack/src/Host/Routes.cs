@@ -210,15 +210,12 @@ namespace ServiceStack
 
     internal sealed class RouteMatch
     {
-        public RouteMatch(RoutePattern route, ServiceOperation operation, MethodInfo method, Dictionary<string, string> values)
+        public RouteMatch(ServiceOperation operation, MethodInfo method, Dictionary<string, string> values)
         {
-            Route = route;
             Operation = operation;
             Method = method;
             Values = values;
         }
-
-        public RoutePattern Route { get; }
 
         public ServiceOperation Operation { get; }
 
@@ -304,7 +301,7 @@ namespace ServiceStack
                 var method = operation.GetMethod(verb);
                 if (method != null)
                 {
-                    return new RouteMatch(route, operation, method, values);
+                    return new RouteMatch(operation, method, values);
                 }
             }
 

@@ -10,9 +10,6 @@ namespace ServiceStack
     public interface IServiceBase
     {
         IRequest Request { get; }
-
-        /// <summary>A registered service (host container, then the request's services), or the default.</summary>
-        T TryResolve<T>();
     }
 
     /// <summary>
@@ -23,16 +20,6 @@ namespace ServiceStack
     public class Service : IServiceBase
     {
         public IRequest Request { get; set; }
-
-        public virtual T TryResolve<T>()
-        {
-            var request = Request as NetCoreRequest;
-            var host = request?.Host ?? ServiceStackHost.Instance;
-            var value = host?.Container != null
-                ? host.Container.TryResolve(typeof(T), request?.RequestServices)
-                : request?.RequestServices.GetService(typeof(T));
-            return value is T typed ? typed : default;
-        }
 
         /// <summary>
         /// The signed-in session of this request (API key or session cookie) as <typeparamref name="TUserSession"/>;

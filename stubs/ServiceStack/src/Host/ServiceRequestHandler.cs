@@ -12,7 +12,6 @@ using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.DependencyInjection;
 using ServiceStack.Auth;
 using ServiceStack.Text;
-using ServiceStack.Web;
 
 namespace ServiceStack
 {
@@ -47,7 +46,6 @@ namespace ServiceStack
                 }
 
                 var dto = await RequestBinder.BindAsync(request, match, context.RequestAborted);
-                request.Dto = dto;
 
                 object result;
                 var isError = false;
@@ -125,7 +123,7 @@ namespace ServiceStack
             }
 
             response ??= dto.CreateErrorResponse(exception);
-            return response is IHttpResult
+            return response is HttpResult
                 ? response
                 : new HttpResult(response, ErrorUtils.StatusCodeFor(exception));
         }
@@ -153,30 +151,23 @@ namespace ServiceStack
 
             foreach (var handler in host.UncaughtExceptionHandlers)
             {
-                handler(request, request.Response, request.OperationName, exception);
+                handler(request, new NetCoreResponse(response), request.OperationName, exception);
             }
         }
 
         /// <summary>
-        /// Writes a result: an IHttpResult gives status, headers and content type around its Response;
-        /// no body gives 204; byte[] and Stream are written as application/octet-stream, a string as
-        /// text/plain, anything else as JSON (camelCase when the host config says so).
+        /// Writes a result: an HttpResult gives the status around its Response; no body gives 204;
+        /// byte[] and Stream are written as application/octet-stream, a string as text/plain, anything
+        /// else as JSON (camelCase when the host config says so).
         /// </summary>
         private async Task WriteResultAsync(NetCoreRequest request, object result, bool isError = false)
         {
             var response = request.OriginalRequest.HttpContext.Response;
             var statusCode = 200;
-            string contentType = null;
 
-            if (result is IHttpResult httpResult)
+            if (result is HttpResult httpResult)
             {
                 statusCode = httpResult.StatusCode;
-                contentType = httpResult.ContentType;
-                foreach (var header in httpResult.Headers)
-                {
-                    response.Headers[header.Key] = header.Value;
-                }
-
                 result = httpResult.Response;
             }
 
@@ -195,12 +186,12 @@ namespace ServiceStack
             switch (result)
             {
                 case byte[] bytes:
-                    response.ContentType = contentType ?? MimeTypes.Binary;
+                    response.ContentType = MimeTypes.Binary;
                     response.ContentLength = bytes.Length;
                     await response.Body.WriteAsync(bytes, 0, bytes.Length);
                     break;
                 case Stream stream:
-                    response.ContentType = contentType ?? MimeTypes.Binary;
+                    response.ContentType = MimeTypes.Binary;
                     await using (stream)
                     {
                         await stream.CopyToAsync(response.Body);
@@ -208,14 +199,14 @@ namespace ServiceStack
 
                     break;
                 case string text:
-                    response.ContentType = contentType ?? "text/plain; charset=utf-8";
+                    response.ContentType = "text/plain; charset=utf-8";
                     await response.WriteAsync(text);
                     break;
                 default:
                     var json = host.Config.UseCamelCase
                         ? result.ToJson(config => config.TextCase = TextCase.CamelCase)
                         : JsonSerializer.SerializeToString(result, result.GetType());
-                    response.ContentType = contentType ?? "application/json; charset=utf-8";
+                    response.ContentType = "application/json; charset=utf-8";
                     await response.WriteAsync(json);
                     break;
             }

@@ -26,23 +26,13 @@ namespace ServiceStack
 
     public interface IAppHost
     {
-        IAppSettings AppSettings { get; }
-
-        HostConfig Config { get; }
-
         List<IPlugin> Plugins { get; }
 
         /// <summary>A registered service; throws when there is none.</summary>
         T Resolve<T>();
 
-        /// <summary>A registered service, or the default when there is none.</summary>
-        T TryResolve<T>();
-
         /// <summary>The ASP.NET Core application services.</summary>
         IServiceProvider GetApplicationServices();
-
-        /// <summary>Adds a Service subclass (outside the host's service assemblies) with its routes.</summary>
-        void RegisterService(Type serviceType);
     }
 
     /// <summary>
@@ -64,28 +54,22 @@ namespace ServiceStack
 
         protected ServiceStackHost(string serviceName, params Assembly[] assembliesWithServices)
         {
-            ServiceName = serviceName;
             serviceAssemblies = assembliesWithServices ?? Array.Empty<Assembly>();
         }
 
-        /// <summary>The host initialised last among those still running in this process.</summary>
-        public static ServiceStackHost Instance
+        /// <summary>True while a host initialised by UseServiceStack runs in this process.</summary>
+        public static bool HasInit
         {
             get
             {
                 lock (RunningHosts)
                 {
-                    return RunningHosts.LastOrDefault();
+                    return RunningHosts.Count > 0;
                 }
             }
         }
 
-        /// <summary>True while a host initialised by UseServiceStack runs in this process.</summary>
-        public static bool HasInit => Instance != null;
-
-        public string ServiceName { get; }
-
-        public IAppSettings AppSettings { get; set; }
+        public NetCoreAppSettings AppSettings { get; set; }
 
         public HostConfig Config { get; private set; } = new HostConfig();
 
@@ -109,22 +93,11 @@ namespace ServiceStack
 
         public T Resolve<T>() => ContainerOrThrow().Resolve<T>();
 
-        public T TryResolve<T>() => ContainerOrThrow().TryResolve<T>();
-
         public IServiceProvider GetApplicationServices() =>
             applicationServices ?? throw new InvalidOperationException("The app host has not been initialised by UseServiceStack yet.");
 
-        public void RegisterService(Type serviceType)
-        {
-            if (!typeof(Service).IsAssignableFrom(serviceType))
-            {
-                throw new ArgumentException($"{serviceType.FullName} is not a Service.", nameof(serviceType));
-            }
-
-            extraServiceTypes.Add(serviceType);
-        }
-
-        public TPlugin GetPlugin<TPlugin>() where TPlugin : class, IPlugin => Plugins.OfType<TPlugin>().FirstOrDefault();
+        /// <summary>Adds a Service subclass (outside the host's service assemblies) with its routes.</summary>
+        internal void RegisterService(Type serviceType) => extraServiceTypes.Add(serviceType);
 
         /// <summary>Configure(container), the IConfigureAppHost types, the plugins, then the route table.</summary>
         internal void Init(IServiceProvider services)
