@@ -75,11 +75,8 @@ public class FennedorClientTests
         var bob = await CreateAccount(Unique("bob"));
         var mail = Encoding.UTF8.GetBytes("Subject: hello\r\n\r\nHello Bob");
 
-        using var encrypted = new MemoryStream();
-        await FennedorEncoder.EncryptStreamAsync(new MemoryStream(mail), encrypted, await alice.GetFennedorAccountAsync(),
-            new[] { await alice.GetFennedorRecipientAsync(bob.Username) }, null);
-        encrypted.Position = 0;
-        alice.SendMail(new[] { bob.Username }, "hello", encrypted);
+        var encrypted = await Encrypt(alice, mail, await alice.GetFennedorRecipientAsync(bob.Username), null);
+        alice.SendMail(new[] { bob.Username }, "hello", new MemoryStream(encrypted));
 
         Assert.Equal("hello", (await alice.GetOutboxAsync()).Rows.Single().Subject);
         Assert.Empty((await bob.GetInboxAsync(filter: "no such subject")).Rows);
@@ -104,18 +101,16 @@ public class FennedorClientTests
         var reader = await CreateAccount(Unique("reader"));
         var mail = Encoding.UTF8.GetBytes("Subject: otk\r\n\r\nFor a recipient without account");
 
-        using var encrypted = new MemoryStream();
-        await FennedorEncoder.EncryptStreamAsync(new MemoryStream(mail), encrypted, await alice.GetFennedorAccountAsync(),
-            new[] { await alice.GetFennedorRecipientAsync(Unique("nobody")) }, "one-time-key");
+        var encrypted = await Encrypt(alice, mail, await alice.GetFennedorRecipientAsync(Unique("nobody")), "one-time-key");
 
         // The reader holds no key of the message, so only the one-time key opens it.
         reader.OneTimeEncryptionKeyNeeded += (_, e) => e.OneTimeEncryptionKey = "one-time-key";
         using var decrypted = new MemoryStream();
-        await FennedorDecoder.DecryptStreamAsync(new MemoryStream(encrypted.ToArray()), decrypted, reader, null);
+        await FennedorDecoder.DecryptStreamAsync(new MemoryStream(encrypted), decrypted, reader, null);
         Assert.Equal(mail, decrypted.ToArray());
 
         await Assert.ThrowsAnyAsync<Exception>(() =>
-            FennedorDecoder.DecryptStreamAsync(new MemoryStream(encrypted.ToArray()), new MemoryStream(), reader, "wrong-key"));
+            FennedorDecoder.DecryptStreamAsync(new MemoryStream(encrypted), new MemoryStream(), reader, "wrong-key"));
     }
 
     [Fact]
@@ -170,6 +165,16 @@ public class FennedorClientTests
         Assert.Equal("2.1.0", update.ProdcutVersion);
 
         Assert.False((await client.UpdateCheckAsync("Stable", "DALMERIA", "2.1.0")).UpdateAvailable);
+    }
+
+    /// <summary>
+    /// The mail encrypted and signed by the sender's account for the recipient.
+    /// </summary>
+    internal static async Task<byte[]> Encrypt(FennedorClient sender, byte[] mail, IFennedorRecipient recipient, string? oneTimeKey)
+    {
+        using var encrypted = new MemoryStream();
+        await FennedorEncoder.EncryptStreamAsync(new MemoryStream(mail), encrypted, await sender.GetFennedorAccountAsync(), new[] { recipient }, oneTimeKey);
+        return encrypted.ToArray();
     }
 
     /// <summary>

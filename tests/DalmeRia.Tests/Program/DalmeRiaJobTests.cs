@@ -246,10 +246,7 @@ public class DalmeRiaJobTests
     private static async Task<string> Encrypt(FennedorClient sender, byte[] mail, IFennedorRecipient recipient, string? oneTimeKey)
     {
         var fileName = Path.GetTempFileName();
-        await using (var output = File.Create(fileName))
-        {
-            await FennedorEncoder.EncryptStreamAsync(new MemoryStream(mail), output, await sender.GetFennedorAccountAsync(), new[] { recipient }, oneTimeKey);
-        }
+        await File.WriteAllBytesAsync(fileName, await FennedorClientTests.Encrypt(sender, mail, recipient, oneTimeKey));
         return fileName;
     }
 

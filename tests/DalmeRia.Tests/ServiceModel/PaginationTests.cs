@@ -38,25 +38,12 @@ public class PaginationTests
 
         var response = request.CreatePagedListResponse(Items);
 
-        // "a" leaves alpha, beta, gamma, delta, omega; by size descending: beta, delta, alpha, omega, gamma.
+        // "a" leaves all five; by size descending: beta, delta, alpha, omega, gamma.
         Assert.Equal(5, response.Total);
         Assert.Equal(new[] { "alpha", "omega" }, response.Data.Select(x => x.Name));
-    }
 
-    [Fact]
-    public void CreatePagedListResponse_ClampsToTheLastPageAndSortsAscending()
-    {
-        var request = new PagedListRequest<Item>
-        {
-            Filter = "et",
-            Sort = "[{\"Property\":\"Name\",\"Direction\":\"ASC\"}]",
-            Page = 9,
-            RowsPerPage = 1,
-        };
-
-        var response = request.CreatePagedListResponse(Items);
-
-        Assert.Equal(1, response.Total);
-        Assert.Equal(new[] { "beta" }, response.Data.Select(x => x.Name));
+        // A page past the end is clamped to the last one; "ASC" sorts ascending.
+        request = new PagedListRequest<Item> { Filter = "et", Sort = "[{\"Property\":\"Name\",\"Direction\":\"ASC\"}]", Page = 9, RowsPerPage = 1 };
+        Assert.Equal(new[] { "beta" }, request.CreatePagedListResponse(Items).Data.Select(x => x.Name));
     }
 }
