@@ -4,7 +4,7 @@ using System.IO;
 namespace DalmeRia.ServiceInterface.Utils;
 
 /// <summary>
-/// The roaming application data folder, as ConfigureServices computes it for the settings.
+/// The roaming application data folder, which holds the DalmeRia settings and the legacy FENNEDOR files.
 /// </summary>
 public static class AppDataFolder
 {
