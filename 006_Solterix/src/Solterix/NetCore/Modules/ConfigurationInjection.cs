@@ -35,7 +35,7 @@ public class ConfigurationInjection : IHostingStartup
     configBuilder.AddEnvironmentVariables("CONF_");
 
     // Arguments from command-line have a higher priority.
-    configBuilder.AddCommandLine(Environment.GetCommandLineArgs());
+    configBuilder.AddCommandLine(Environment.GetCommandLineArgs().Skip(1).ToArray());
 
     _log.LogDebug("App configuration {ClassName} done", this.GetType().Name);
     // The configuration is built here only to log it; this instance is not the one the host uses.
