@@ -59,8 +59,9 @@ public class AppService
             
         var dir = Path.GetDirectoryName(pidFile);
 
-        // The directory is not created; if it does not exist, the PID file is silently skipped.
-        if (!Directory.Exists(dir)) return;
+        // The directory is not created; if it does not exist, the PID file is silently skipped. A bare
+        // file name goes to the working directory.
+        if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir)) return;
         
         var id = Process.GetCurrentProcess().Id.ToString();
         // Overwrites any existing file with the PID followed by a newline.
