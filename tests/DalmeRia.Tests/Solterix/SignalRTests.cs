@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
@@ -43,7 +44,7 @@ public class SignalRTests
 
         public Task SendCoreAsync(string method, object[] args, CancellationToken cancellationToken = default)
         {
-            Sent.Add((method, args[0]));
+            lock (Sent) Sent.Add((method, args[0]));
             OnRequest((AskUser)args[0]);
             return Task.CompletedTask;
         }
@@ -66,6 +67,20 @@ public class SignalRTests
 
         Assert.True(answer.Allowed);
         Assert.Equal("askUser", client.Sent[0].Method);
+    }
+
+    [Fact]
+    public async Task InvokeClientMethod_ManyCallsAtOnce_EachGetsItsReply()
+    {
+        var service = new ClientRpcService();
+        var client = new FakeClient();
+        client.OnRequest = request => Task.Run(() =>
+            service.HandleResponse(Json($"{{\"requestId\":\"{request.RequestId}\",\"allowed\":true}}")));
+
+        var calls = Enumerable.Range(0, 200).Select(_ => Task.Run(() =>
+            service.InvokeClientMethod<AskUser, UserAnswer>(client, new AskUser(), TimeSpan.FromSeconds(2))));
+
+        Assert.All(await Task.WhenAll(calls), answer => Assert.True(answer.Allowed));
     }
 
     [Fact]

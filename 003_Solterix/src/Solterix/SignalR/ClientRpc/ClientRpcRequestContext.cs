@@ -14,7 +14,7 @@ namespace Solterix.SignalR.ClientRpc
         /// <summary>
         /// SignalR Client Rpc request event uses an awaite/async actions. This is the implementation to satisfy this requirement.
         /// </summary>
-        private TaskCompletionSource<TResponse> _taskCompletionSource = new TaskCompletionSource<TResponse>();
+        private TaskCompletionSource<TResponse> _taskCompletionSource = new TaskCompletionSource<TResponse>(TaskCreationOptions.RunContinuationsAsynchronously);
 
         /// <summary>
         /// Wait for a SignalR Client Rpc response. This will await a complete fake method call that will return the response.
@@ -25,10 +25,9 @@ namespace Solterix.SignalR.ClientRpc
         public async Task<TResponse> WaitForResponse(TimeSpan timeout)
         {
             // Simulate a method which return a value
-            if (!_taskCompletionSource.Task.Wait(timeout))
+            if (await Task.WhenAny(_taskCompletionSource.Task, Task.Delay(timeout)) != _taskCompletionSource.Task)
             {
-                // Task.Wait blocks the calling thread for the whole timeout, and hitting the
-                // timeout surfaces as a cancellation.
+                // Waits without holding a thread; hitting the timeout surfaces as a cancellation.
                 throw new TaskCanceledException();
             }
 

@@ -12,7 +12,7 @@ namespace Solterix.SignalR.ClientRpc
     public class ClientRpcService : IClientRpcService
     {
         /// <summary>
-        /// Active requests are store here
+        /// Active requests are store here; every access locks it, since calls and replies come on different threads
         /// </summary>
         private Dictionary<string, IClientRpcRequestContext> _activeRequests = new Dictionary<string, IClientRpcRequestContext>();
 
@@ -53,15 +53,14 @@ namespace Solterix.SignalR.ClientRpc
 
             // Registered before sending so a fast reply can find it; a duplicate request id makes
             // Add throw.
-            _activeRequests.Add(request.RequestId, context);
+            lock (_activeRequests) _activeRequests.Add(request.RequestId, context);
 
             var method = SignalREventData.GetEventName(request);
 
-            // If sending throws, the entry added above is never removed.
-            await clientProxy.SendAsync(method, request);
-
             try
             {
+                await clientProxy.SendAsync(method, request);
+
                 return await context.WaitForResponse(timeout);
             }
             catch (Exception)
@@ -70,8 +69,8 @@ namespace Solterix.SignalR.ClientRpc
             }
             finally
             {
-                // Always removes the entry once the wait ends, whether by reply, timeout or error.
-                _activeRequests.Remove(request.RequestId);
+                // Always removes the entry once the call ends, whether by reply, timeout or error.
+                lock (_activeRequests) _activeRequests.Remove(request.RequestId);
             }
         }
 
@@ -107,7 +106,9 @@ namespace Solterix.SignalR.ClientRpc
             }
 
             // Replies to unknown or already finished requests are silently dropped.
-            if (_activeRequests.TryGetValue(requestId, out IClientRpcRequestContext requestContext))
+            IClientRpcRequestContext requestContext;
+            lock (_activeRequests) _activeRequests.TryGetValue(requestId, out requestContext);
+            if (requestContext != null)
             {
                 requestContext.OnResponse(response);
             }
