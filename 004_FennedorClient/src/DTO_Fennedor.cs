@@ -17,7 +17,7 @@ namespace Fennedor.Client
         public virtual string OrgId { get; set; }
     }
 
-    [Route("/backend/partners/requests/{OrganizatoinId}/partner-status", "POST")]
+    [Route("/backend/partners/requests/{OrganizationId}/partner-status", "POST")]
     public partial class SetPartnerStatus
         : IReturn<EmptyResponse>
     {

@@ -35,8 +35,8 @@ namespace Fennedor.Client
         /// </summary>
         private string _passwordHash;
         /// <summary>
-        /// Built lazily on first use and never refreshed afterwards, so key changes made later in
-        /// the session are not reflected here.
+        /// Built lazily on first use and refreshed only after a new authentication, so key changes
+        /// made later in the session are not reflected here.
         /// </summary>
         private FennedorAccount _account;
 
@@ -229,6 +229,7 @@ namespace Fennedor.Client
         {
             _password     = password;
             _passwordHash = FennedorKeyManagement.GetPasswordHash(username, _password);
+            _account      = null;
             base.Authenticate(username, _passwordHash, authCode);
         }
 
@@ -236,6 +237,7 @@ namespace Fennedor.Client
         {
             _password     = password;
             _passwordHash = FennedorKeyManagement.GetPasswordHash(username, _password);
+            _account      = null;
             return base.AuthenticateAsync(username, _passwordHash, authCode);
         }
 
@@ -259,7 +261,7 @@ namespace Fennedor.Client
             var publicKeyRing = await LookupByKeyIdAsync(keyId);
             // Throws when the lookup finds no key, since LookupByKeyIdAsync returns null for an
             // empty response.
-            return publicKeyRing.GetPublicKey();
+            return publicKeyRing.GetPublicKey(Convert.ToInt64(keyId, 16));
         }
 
         public async Task<PgpPublicKeyRing> LookupByUserIdAsync(string address)

@@ -5,7 +5,11 @@ using System.Text;
 using System.Threading.Tasks;
 using Fennedor.Client;
 using Fennedor.Common;
+using Org.BouncyCastle.Bcpg;
 using Org.BouncyCastle.Bcpg.OpenPgp;
+using Org.BouncyCastle.Crypto;
+using Org.BouncyCastle.Crypto.Generators;
+using Org.BouncyCastle.Security;
 using ServiceStack;
 using Solterix.Pgp;
 using Xunit;
@@ -52,6 +56,14 @@ public class FennedorClientTests
         await client.LogoutAsync();
         Assert.False(client.IsAuthenticated);
         Assert.False((await client.GetSessionStatusAsync()).Authenticated);
+
+        // Signing in as another user on the same client gives that user's account.
+        var other = Unique("other");
+        await CreateAccount(other);
+        await client.AuthenticateAsync(address, "right");
+        Assert.Equal(address, (await client.GetFennedorAccountAsync()).Username);
+        await client.AuthenticateAsync(other, "secret");
+        Assert.Equal(other, (await client.GetFennedorAccountAsync()).Username);
     }
 
     [Fact]
@@ -66,6 +78,32 @@ public class FennedorClientTests
         Assert.Equal(byAddress.GetPublicKey().KeyId, byKeyId.GetPublicKey().KeyId);
         Assert.Equal(alice.Username, PgpUtils.GetFirstUserId(PgpUtils.GetEncryptionKey(byAddress)));
         Assert.Null((await alice.GetFennedorRecipientAsync(Unique("nobody"))).PublicKey);
+
+        // A subkey's id gives that subkey, not the ring's primary key.
+        var subkeyId = (await CreateAccountWithSubkey(Unique("subkey"))).GetPublicKeys().Last().KeyId;
+        Assert.Equal(subkeyId, (await alice.GetPublicKey(PgpUtils.KeyIdToString(subkeyId))).KeyId);
+    }
+
+    /// <summary>
+    /// Registers the address with a key ring of a primary key and one subkey, as other OpenPGP programs make them.
+    /// </summary>
+    private static async Task<PgpPublicKeyRing> CreateAccountWithSubkey(string address)
+    {
+        var rsa = new RsaKeyPairGenerator();
+        rsa.Init(new KeyGenerationParameters(new SecureRandom(), 1024));
+        var ringGenerator = new PgpKeyRingGenerator(PgpSignature.PositiveCertification,
+            new PgpKeyPair(PublicKeyAlgorithmTag.RsaGeneral, rsa.GenerateKeyPair(), DateTime.UtcNow), address,
+            SymmetricKeyAlgorithmTag.Aes256, "secret".ToCharArray(), true, null, null, new SecureRandom());
+        ringGenerator.AddSubKey(new PgpKeyPair(PublicKeyAlgorithmTag.RsaGeneral, rsa.GenerateKeyPair(), DateTime.UtcNow));
+        var ring = ringGenerator.GeneratePublicKeyRing();
+
+        var registration = new FennedorClient(Cloud.Url);
+        var pin = (await registration.RegisterAccountAsync(address)).RegistrationPin;
+        await registration.SendAsync(new CreateAccountRequest
+        {
+            Address = address, RegistrationVerifier = pin, Keys = new Keys { PgpPublicKey = PgpUtils.SavePublicKeyToString(ring) }
+        });
+        return ring;
     }
 
     [Fact]
