@@ -69,9 +69,9 @@ namespace DalmeRia.ServiceModel.Pagination
             var sortProperty = FindProperty<T>(sortInfo.Property);
             if (sortProperty != null)
             {
-                // Any direction other than "asc", in any case, sorts descending. A null Direction
-                // throws here.
-                var asc = sortInfo.Direction.ToLower() == "asc";
+                // Any direction other than "asc", in any case, sorts descending. A missing Direction
+                // sorts ascending.
+                var asc = (sortInfo.Direction ?? "asc").ToLower() == "asc";
                 // For example, a sort on "size" for MailboxItem looks for a static method named
                 // SortBySize.
                 string sortMethodName = "SortBy" + sortProperty.Name;

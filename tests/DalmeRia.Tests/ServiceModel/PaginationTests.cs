@@ -45,5 +45,9 @@ public class PaginationTests
         // A page past the end is clamped to the last one; "ASC" sorts ascending.
         request = new PagedListRequest<Item> { Filter = "et", Sort = "[{\"Property\":\"Name\",\"Direction\":\"ASC\"}]", Page = 9, RowsPerPage = 1 };
         Assert.Equal(new[] { "beta" }, request.CreatePagedListResponse(Items).Data.Select(x => x.Name));
+
+        // Without a direction the sort is ascending.
+        request = new PagedListRequest<Item> { Sort = "[{\"Property\":\"Size\"}]", Page = 1, RowsPerPage = 2 };
+        Assert.Equal(new[] { "gamma", "omega" }, request.CreatePagedListResponse(Items).Data.Select(x => x.Name));
     }
 }
