@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using Fennedor.Client;
 using DalmeRia.ServiceModel;
@@ -8,37 +9,40 @@ namespace DalmeRia.ServiceInterface.Controller
 {
   public class AccountManagementService : BaseService
   {
-    private static FennedorClient _registrationSession;
+    /// <summary>
+    /// The client session of each registration under way, by address.
+    /// </summary>
+    private static readonly ConcurrentDictionary<string, FennedorClient> _registrationSessions = new ConcurrentDictionary<string, FennedorClient>();
 
     [Authenticate]
     public async Task Any(RegisterAccount request)
     {
-      _registrationSession = FennedorSessionManager.GetFennedorClient();
-      await _registrationSession.RegisterAccountAsync(request.Address);
+      var registrationSession = _registrationSessions[request.Address] = FennedorSessionManager.GetFennedorClient();
+      await registrationSession.RegisterAccountAsync(request.Address);
     }
 
     [Authenticate]
     public async Task Any(ValidateRegistrationVerifier request)
     {
-      if (_registrationSession == null)
+      if (!_registrationSessions.TryGetValue(request.Address, out var registrationSession))
       {
         throw new InvalidOperationException("RegisterAccount must done first.");
       }
 
-      await _registrationSession.ValidateRegistrationVerifierAsync(request.RegistrationVerifier);
+      await registrationSession.ValidateRegistrationVerifierAsync(request.RegistrationVerifier);
     }
 
     [Authenticate]
     public async Task Any(CreateAccount request)
     {
-      if (_registrationSession == null)
+      if (!_registrationSessions.TryGetValue(request.Address, out var registrationSession))
       {
         throw new InvalidOperationException("RegisterAccount must done first.");
       }
 
-      await _registrationSession.CreateAccountAsync(request.Address, request.Password, request.RegistrationPin);
-      FennedorSessionManager.AddSession(request.Address, _registrationSession);
-      _registrationSession = null;
+      await registrationSession.CreateAccountAsync(request.Address, request.Password, request.RegistrationPin);
+      FennedorSessionManager.AddSession(request.Address, registrationSession);
+      _registrationSessions.TryRemove(request.Address, out _);
     }
   }
 }

@@ -156,7 +156,7 @@ public class MailProcessingService : BaseService
         
         using (FileStream mailReader = File.OpenRead(context.FennedorMessageFilename))
         {
-            FennedorSessionManager.GetSession(context.MessageData.SenderAddress)
+            GetFennedorSessionByUsername(context.MessageData.SenderAddress)
                 .SendMail(context.MessageData.RecipientAddresses, context.MessageData.Subject, mailReader);
         }
         File.Delete(context.FennedorMessageFilename);

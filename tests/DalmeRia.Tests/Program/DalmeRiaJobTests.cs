@@ -108,14 +108,21 @@ public class DalmeRiaJobTests
     public async Task Registration_CreatesAnAccountThatCanSignIn()
     {
         var address = Unique("new");
+        var other = Unique("other");
 
         await _service.Post("/v1/accounts/register", new { address });
+        await _service.Post("/v1/accounts/register", new { address = other });
         var pin = CloudServer.Instance.GetPin(address);
         await _service.Post("/v1/accounts/validate-verifier", new { address, registrationVerifier = pin });
         await _service.Post("/v1/accounts/create", new { address, password = "password", registrationPin = pin });
 
         var session = await _service.Post("/v1/sessions/authenticate", new { username = address, password = "password" });
         Assert.True(session.GetProperty("isAuthenticated").GetBoolean());
+
+        // The registration begun at the same time goes on after the first one ended.
+        var otherPin = CloudServer.Instance.GetPin(other);
+        await _service.Post("/v1/accounts/validate-verifier", new { address = other, registrationVerifier = otherPin });
+        await _service.Post("/v1/accounts/create", new { address = other, password = "password", registrationPin = otherPin });
     }
 
     [Fact]
@@ -200,6 +207,14 @@ public class DalmeRiaJobTests
         try
         {
             Assert.Equal("CanceledByUserException", await _service.PostFailing("/v1/mails/encrypt", new { inFilename = mailFile }));
+
+            // The sender signs out while the dialog is open: sending tells of the missing session.
+            _service.AnswerEncryptionDialog = _ =>
+            {
+                _service.Post("/v1/sessions/logout", new { username = alice }).GetAwaiter().GetResult();
+                return new { allowEncryption = true };
+            };
+            Assert.Equal("Exception", await _service.PostFailing("/v1/mails/encrypt", new { inFilename = mailFile, sendAfterEncryption = true }));
         }
         finally
         {
