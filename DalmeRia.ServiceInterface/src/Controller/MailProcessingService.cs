@@ -215,7 +215,7 @@ public class MailProcessingService : BaseService
         bool oneTimeEncryptionKeyRequired = false;
         if (!await FennedorSessionManager.HasPrivateKey(messageEncryptionInfo.EncryptionKeyIds))
         {
-            if (!messageEncryptionInfo.HasPassprase)
+            if (!messageEncryptionInfo.HasPassphrase)
             {
                 throw new Exception("No account found with a valid decryption key.");
             }
@@ -250,7 +250,7 @@ public class MailProcessingService : BaseService
 
         if (!await FennedorSessionManager.HasPrivateKey(messageEncryptionInfo.EncryptionKeyIds))
         {
-            if (!messageEncryptionInfo.HasPassprase)
+            if (!messageEncryptionInfo.HasPassphrase)
             {
                 throw new NoPrivateKeyFoundException("No account found with a valid decryption key");
             }

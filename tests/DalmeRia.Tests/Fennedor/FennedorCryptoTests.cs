@@ -30,7 +30,7 @@ namespace DalmeRia.Tests.Fennedor
 
             var info = FennedorDecoder.GetMessageEncryptionInfo(new MemoryStream(message));
             Assert.Equal(new[] { KeyId(Alice.Value), KeyId(Bob.Value) }.OrderBy(id => id), info.EncryptionKeyIds.OrderBy(id => id));
-            Assert.False(info.HasPassprase);
+            Assert.False(info.HasPassphrase);
 
             foreach (var reader in new[] { Bob.Value, Alice.Value })
             {
@@ -51,7 +51,7 @@ namespace DalmeRia.Tests.Fennedor
 
             var info = FennedorDecoder.GetMessageEncryptionInfo(new MemoryStream(message));
             Assert.Equal(new[] { KeyId(Alice.Value) }, info.EncryptionKeyIds);
-            Assert.True(info.HasPassprase);
+            Assert.True(info.HasPassphrase);
 
             var (text, signature) = await Decrypt(message, new KeyRingProvider(null, Alice.Value), "one-time key");
             Assert.Equal(Mail, text);

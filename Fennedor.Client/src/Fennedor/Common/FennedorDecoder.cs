@@ -28,7 +28,7 @@ namespace Fennedor.Common
                 }
                 else if (encryptedData is PgpPbeEncryptedData)
                 {
-                    encryptionInfo.HasPassprase = true;
+                    encryptionInfo.HasPassphrase = true;
                 }
             }
 

@@ -15,6 +15,6 @@ namespace Fennedor.Common
         /// <summary>
         /// Whether a one-time encryption key (passphrase) opens the message.
         /// </summary>
-        public bool HasPassprase { get; set; }
+        public bool HasPassphrase { get; set; }
     }
 }
