@@ -18,7 +18,7 @@ namespace Fennedor.Client
     }
 
     /// <summary>
-    /// Sends no body, so the server picks the partner.
+    /// Has no fields, so the server picks the partner.
     /// </summary>
     [Route("/partner/affiliate/token", "POST")]
     public class CreateAffiliateToken : IReturn<EmptyResponse>

@@ -10,9 +10,8 @@ namespace Fennedor.Client
         : OrganizationProfile, IReturnVoid
     {
         /// <summary>
-        /// This hides any OrgId inherited from OrganizationProfile. ServiceStack fills the {OrgId}
-        /// route placeholder from the property of the same name. The profile fields travel in the
-        /// POST body.
+        /// ServiceStack fills the {OrgId} route placeholder from the property of the same name. The
+        /// profile fields travel in the POST body.
         /// </summary>
         public virtual string OrgId { get; set; }
     }
@@ -37,8 +36,7 @@ namespace Fennedor.Client
         : IReturn<EmptyResponse>
     {
         /// <summary>
-        /// This value fills the {OrganizationId} placeholder in the URL and is not sent as a body
-        /// field.
+        /// This value fills the {OrganizationId} placeholder in the URL.
         /// </summary>
         public virtual string OrganizationId { get; set; }
         public virtual string StatusComment { get; set; }

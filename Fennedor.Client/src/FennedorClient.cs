@@ -180,11 +180,7 @@ namespace Fennedor.Client
 
         public event EventHandler<OneTimeEncryptionKeyNeededEventArgs> OneTimeEncryptionKeyNeeded;
 
-        /// <summary>
-        /// The name differs from the event it raises; it is the only path through which
-        /// GetOneTimeEncryptionKey reaches subscribers.
-        /// </summary>
-        private void OnPassphraseNeeded(OneTimeEncryptionKeyNeededEventArgs ea)
+        private void OnOneTimeEncryptionKeyNeeded(OneTimeEncryptionKeyNeededEventArgs ea)
         {
             OneTimeEncryptionKeyNeeded?.Invoke(this, ea);
         }
@@ -283,7 +279,7 @@ namespace Fennedor.Client
         public string GetOneTimeEncryptionKey()
         {
             var ea = new OneTimeEncryptionKeyNeededEventArgs();
-            OnPassphraseNeeded(ea);
+            OnOneTimeEncryptionKeyNeeded(ea);
             return ea.OneTimeEncryptionKey;
         }
 
@@ -296,11 +292,11 @@ namespace Fennedor.Client
             if (_account == null)
             {
                 var keys = GetKeys();
-                var secretKey = PgpUtils.LoadSecretKeyFromString(keys.PgpSecretKey);
+                var secretKeyRing = PgpUtils.LoadSecretKeyFromString(keys.PgpSecretKey);
                 // A password key counts only when its encrypted value is non-empty; an empty
                 // object is treated as absent.
                 var usePasswordKey = keys.PasswordKey != null && !string.IsNullOrEmpty(keys.PasswordKey.EncryptedPasswordKey);
-                _account = CreateFennedorAccount(secretKey, usePasswordKey);
+                _account = CreateFennedorAccount(secretKeyRing, usePasswordKey);
             }
 
             return _account;
@@ -311,40 +307,37 @@ namespace Fennedor.Client
             if (_account == null)
             {
                 var keys = await GetKeysAsync();
-                var secretKey = PgpUtils.LoadSecretKeyFromString(keys.PgpSecretKey);
+                var secretKeyRing = PgpUtils.LoadSecretKeyFromString(keys.PgpSecretKey);
                 var usePasswordKey = keys.PasswordKey != null && !string.IsNullOrEmpty(keys.PasswordKey.EncryptedPasswordKey);
                 // Same rule as the synchronous version; two concurrent first calls may both fetch
                 // and both assign the account.
-                _account = CreateFennedorAccount(secretKey, usePasswordKey);
+                _account = CreateFennedorAccount(secretKeyRing, usePasswordKey);
             }
 
             return _account;
         }
 
-        private FennedorAccount CreateFennedorAccount(PgpSecretKeyRing secretKey, bool usePasswordKey)
+        private FennedorAccount CreateFennedorAccount(PgpSecretKeyRing secretKeyRing, bool usePasswordKey)
         {
-            var ret = new FennedorAccount
+            var account = new FennedorAccount
             {
                 Username = Username,
                 Password = _password,
                 PasswordHash = _passwordHash,
             };
 
-            ret.SetSecretKey(secretKey, usePasswordKey);
+            account.SetSecretKey(secretKeyRing, usePasswordKey);
 
-            ret.KeyIds = new List<string>();
+            account.KeyIds = new List<string>();
 
             // Collects every secret key id in the ring so the account can answer for subkeys as
             // well as the primary key.
-            foreach (var item in secretKey.GetSecretKeys())
+            foreach (var key in secretKeyRing.GetSecretKeys())
             {
-                if (item is PgpSecretKey key)
-                {
-                    ret.KeyIds.Add(PgpUtils.KeyIdToString(key.KeyId));
-                }
+                account.KeyIds.Add(PgpUtils.KeyIdToString(key.KeyId));
             }
 
-            return ret;
+            return account;
         }
 
         public FennedorRecipient GetFennedorRecipient(string address)
@@ -817,10 +810,10 @@ namespace Fennedor.Client
                 if (oldPasswordKey != null)
                 {
                     _log.LogDebug("Password key found, but no master key. Re-encrypt user key with user password and remove password key");
-                    var updatedPasswordKey = FennedorKeyManagement.GetPasswordKey(username, password);
+                    var passwordKey = FennedorKeyManagement.GetPasswordKey(username, password);
                     // Swaps the protection from the derived password key back to the user
                     // password, reversing the step in the master key branch.
-                    EncryptUserKeyWithNewPassword(userKey, updatedPasswordKey, currentUserKeyPassword);
+                    EncryptUserKeyWithNewPassword(userKey, passwordKey, currentUserKeyPassword);
                     userKey.PasswordKey = null;
                     
                     // Attention - we don't save - have to check if has access to the organization with the master password itself.
@@ -840,13 +833,13 @@ namespace Fennedor.Client
                 {
                     // Derived from the same username and password, so every device produces the
                     // same password key.
-                    var oneTimePasswordKey = FennedorKeyManagement.GetPasswordKey(username, password);
+                    var passwordKey = FennedorKeyManagement.GetPasswordKey(username, password);
                     if (oldPasswordKey == null)
                     {
                         _log.LogDebug("No password key found. Re-encrypt user key with password key");
                         // Moves the secret key from the user password onto the password key, so
                         // the master key holder can unlock it through the encrypted password key.
-                        EncryptUserKeyWithNewPassword(userKey, currentUserKeyPassword, oneTimePasswordKey);
+                        EncryptUserKeyWithNewPassword(userKey, currentUserKeyPassword, passwordKey);
                         saveUserKey = true;
                     }
 
@@ -858,7 +851,7 @@ namespace Fennedor.Client
                         _log.LogDebug("New master key found. Re-encrypt password key with new master key");
                         // Only the holder of the master private key can recover the password key
                         // and hence the user secret key.
-                        var encryptedPasswordKey = FennedorEncryptionHelper.EncryptString(oneTimePasswordKey, masterPublicEncryptionKey);
+                        var encryptedPasswordKey = FennedorEncryptionHelper.EncryptString(passwordKey, masterPublicEncryptionKey);
                         userKey.PasswordKey = new PasswordKey
                         {
                             EncryptedPasswordKey = encryptedPasswordKey,

@@ -99,7 +99,7 @@ namespace Fennedor.Client
     }
 
     /// <summary>
-    /// This is DELETE with a body; EmailAddress and TrustedDomain pick out the member.
+    /// This is a DELETE; EmailAddress and TrustedDomain go in the query and pick out the member.
     /// </summary>
     [Route("/organization/{OrgId}/members/delete", "DELETE")]
     public class DeleteOrganizationAccount : IReturnVoid

@@ -6,7 +6,7 @@ using ServiceStack;
 namespace Fennedor.Client
 {
     /// <summary>
-    /// Lives in this file but targets an organization route; Id is the organization.
+    /// Targets an organization route; Id is the organization.
     /// </summary>
     [Route("/organization/{Id}/members/roles", "POST")]
     public class AddOrganizationRoleRequest : IReturnVoid
