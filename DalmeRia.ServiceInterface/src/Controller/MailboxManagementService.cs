@@ -21,9 +21,9 @@ namespace DalmeRia.ServiceInterface.Controller
     [Authenticate]
     public async Task<object> Any(GetInbox request)
     {
-      var delegateMailFilter = GetFennedorSessionByUsername(request.Username);
+      var fennedorSession = GetFennedorSessionByUsername(request.Username);
 
-      var pagedList = await delegateMailFilter.GetInboxAsync(request.Page, request.RowsPerPage, request.Filter);
+      var pagedList = await fennedorSession.GetInboxAsync(request.Page, request.RowsPerPage, request.Filter);
 
       var list = pagedList.Rows.ConvertTo<List<MailboxItem>>();
 
@@ -39,9 +39,9 @@ namespace DalmeRia.ServiceInterface.Controller
     [Authenticate]
     public async Task<object> Any(GetOutbox request)
     {
-      var delegateMailFilter = GetFennedorSessionByUsername(request.Username);
+      var fennedorSession = GetFennedorSessionByUsername(request.Username);
 
-      var pagedList = await delegateMailFilter.GetOutboxAsync(request.Page, request.RowsPerPage, request.Filter);
+      var pagedList = await fennedorSession.GetOutboxAsync(request.Page, request.RowsPerPage, request.Filter);
 
       var list = pagedList.Rows.ConvertTo<List<MailboxItem>>();
 
@@ -56,9 +56,9 @@ namespace DalmeRia.ServiceInterface.Controller
     [Authenticate]
     public async Task<object> Any(GetMail request)
     {
-      var delegateMailFilter = GetFennedorSessionByUsername(request.Username);
+      var fennedorSession = GetFennedorSessionByUsername(request.Username);
 
-      var mailData = await delegateMailFilter.GetMailAsync(request.MailId);
+      var mailData = await fennedorSession.GetMailAsync(request.MailId);
       await using var encryptedStream = new MemoryStream(mailData);
       await using var decryptedStream = new MemoryStream();
 
@@ -74,9 +74,8 @@ namespace DalmeRia.ServiceInterface.Controller
     [Authenticate]
     public async Task<object> Any(GetEncryptedMail request)
     {
-      var delegateMailFilter = GetFennedorSessionByUsername(request.Username);
-      var mailData = await delegateMailFilter.GetMailAsync(request.MailId);
-      return mailData;
+      var fennedorSession = GetFennedorSessionByUsername(request.Username);
+      return await fennedorSession.GetMailAsync(request.MailId);
     }
 
     /// <summary>
@@ -86,15 +85,15 @@ namespace DalmeRia.ServiceInterface.Controller
     [Authenticate]
     public async Task Any(SendMail request)
     {
-      var delegateMailFilter = GetFennedorSessionByUsername(request.Username);
-      var sender = await delegateMailFilter.GetFennedorAccountAsync();
+      var fennedorSession = GetFennedorSessionByUsername(request.Username);
+      var sender = await fennedorSession.GetFennedorAccountAsync();
 
       var oneTimeEncryptionKey = request.OneTimeEncryptionKey;
       var recipients = new List<IFennedorRecipient>();
 
       foreach (var address in request.Recipients)
       {
-        var publicKeyString = await delegateMailFilter.GetPublicKeyByAddressAsync(address);
+        var publicKeyString = await fennedorSession.GetPublicKeyByAddressAsync(address);
         var publicKey = publicKeyString != null ? Solterix.Pgp.PgpUtils.LoadPublicKeyFromString(publicKeyString) : null;
         recipients.Add(new FennedorRecipient(address, publicKey));
       }
@@ -112,7 +111,7 @@ namespace DalmeRia.ServiceInterface.Controller
       await using var encryptedStream = new MemoryStream();
       await FennedorEncoder.EncryptStreamAsync(ms, encryptedStream, sender, recipients, oneTimeEncryptionKey);
       encryptedStream.Position = 0;
-      delegateMailFilter.SendMail(request.Recipients, mimeMessage.Subject, encryptedStream);
+      fennedorSession.SendMail(request.Recipients, mimeMessage.Subject, encryptedStream);
     }
 
     /// <summary>
@@ -122,9 +121,9 @@ namespace DalmeRia.ServiceInterface.Controller
     [Authenticate]
     public async Task Any(DeleteMail request)
     {
-      var delegateMailFilter = GetFennedorSessionByUsername(request.Username);
+      var fennedorSession = GetFennedorSessionByUsername(request.Username);
 
-      await delegateMailFilter.DeleteMailAsync(request.MailId);
+      await fennedorSession.DeleteMailAsync(request.MailId);
     }
   }
 }

@@ -13,16 +13,16 @@ public class PublicKeyManagementService : BaseService
         DesktopService.Current.CheckReadyState();
 
         var publicKeyRing = await KeyStore.GetPublicKeyForAddress(request.Address);
-        bool key = publicKeyRing != null;
+        bool hasKey = publicKeyRing != null;
 
-        if(key)
+        if(hasKey)
         {
             KeyStore.AddPublicKey(publicKeyRing);
         }
 
         return new HasPublicKeyResult
         {
-            HasKey = key
+            HasKey = hasKey
         };
     }
 }

@@ -24,14 +24,12 @@ namespace DalmeRia.ServiceInterface.Controller
 
             GetSessionStatusResponse sessionStatusResponse = await fennedorSession.GetSessionStatusAsync();
 
-            SessionInfo sessionInfo = new SessionInfo
+            return new SessionInfo
             {
                 Id = fennedorSession.Id,
                 Username = fennedorSession.Username,
                 IsAuthenticated = sessionStatusResponse.Authenticated
             };
-
-            return sessionInfo;
         }
         
         [Authenticate]
@@ -62,14 +60,12 @@ namespace DalmeRia.ServiceInterface.Controller
 
             await session.AuthenticateAsync(request.Username, request.Password, request.AuthCode);
 
-            SessionInfo sessionInfo = new()
+            return new SessionInfo
             {
                 Id = session.Id,
                 Username = session.Username,
                 IsAuthenticated = session.IsAuthenticated
             };
-
-            return sessionInfo;
         }
 
         [Authenticate]

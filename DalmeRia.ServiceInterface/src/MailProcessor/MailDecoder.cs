@@ -70,14 +70,14 @@ namespace DalmeRia.ServiceInterface.MailProcessor
     /// </summary>
     public async Task<DecryptionResult> DecodeMail(string outFileName)
     {
-      var signatureVerifier = await FennedorDecoder.DecryptFileAsync(_context.SecureMailFile, outFileName, _fennedorSessionManager, _context.OneTimeEncryptionKey);
+      var verificationResult = await FennedorDecoder.DecryptFileAsync(_context.SecureMailFile, outFileName, _fennedorSessionManager, _context.OneTimeEncryptionKey);
 
       return new DecryptionResult
       {
-        HasSignature = signatureVerifier != null, 
-        SignatureIsValid = signatureVerifier?.SignatureValid ?? false,
-        SignerUserId = signatureVerifier?.SignerUserId,
-        SignerKeyId = signatureVerifier?.SignerKeyId
+        HasSignature = verificationResult != null, 
+        SignatureIsValid = verificationResult?.SignatureValid ?? false,
+        SignerUserId = verificationResult?.SignerUserId,
+        SignerKeyId = verificationResult?.SignerKeyId
       };
     }
   }

@@ -77,28 +77,28 @@ namespace DalmeRia.ServiceInterface.MailProcessor
 
       LogContext();
       await EncryptMail(inFileName, outFileName);
-      CreateEnvelopFile();
+      CreateEnvelopeFile();
       CreateSignatureFile();
     }
 
     /// <summary>
-    /// Creates the envelop file based on the email file.
+    /// Creates the envelope file based on the email file.
     /// </summary>
-    private void CreateEnvelopFile()
+    private void CreateEnvelopeFile()
     {
       var outFile = Path.GetTempFileName();
 
-      var enveleop = new FennedorEnvelope
+      var envelope = new FennedorEnvelope
       {
         From = MimeKit.MailboxAddress.Parse(_context.MessageData.SenderAddress),
       };
 
       foreach (var to in _context.MessageData.RecipientAddresses)
       {
-        enveleop.To.Add(MailboxAddress.Parse(to));
+        envelope.To.Add(MailboxAddress.Parse(to));
       }
 
-      enveleop.SaveToFile(outFile);
+      envelope.SaveToFile(outFile);
       _context.FennedorEnvelopeFilename = outFile;
     }
 

@@ -47,7 +47,7 @@ namespace DalmeRia.ServiceInterface.MailProcessor
 
       return new MessageMetaData
       {
-        SenderAddress = GetSenderAddresses(message),
+        SenderAddress = GetSenderAddress(message),
         RecipientAddresses = new List<string>(GetRecipientAddresses(message)),
         Subject = message.Subject
       };
@@ -76,10 +76,10 @@ namespace DalmeRia.ServiceInterface.MailProcessor
     }
 
     /// <summary>
-    /// Maps the sender (FROM) addresses of the given mail message.
+    /// Maps the sender (FROM) address of the given mail message.
     /// </summary>
     /// <param name="message">The mail message.</param>
-    private static string GetSenderAddresses(MimeMessage message)
+    private static string GetSenderAddress(MimeMessage message)
     {
       return message.From.Mailboxes.First().Address.ToLower();
     }
