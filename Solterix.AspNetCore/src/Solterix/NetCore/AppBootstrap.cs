@@ -42,10 +42,7 @@ namespace Solterix.NetCore
 
         private static void LogServiceVersion()
         {
-            var appName = AppService.AppName;
-            var version = AppService.Version;
-
-            Log.Information(appName + " - Version: " + version);
+            Log.Information(AppService.AppName + " - Version: " + AppService.Version);
         }
     }
 }

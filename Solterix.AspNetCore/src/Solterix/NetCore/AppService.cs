@@ -27,11 +27,10 @@ public class AppService
     private static string GetVersion()
     {
         // Path.Combine returns args[0] unchanged when it is already rooted.
-        var version = FileVersionInfo.GetVersionInfo(Path.Combine(AppContext.BaseDirectory,
+        var versionInfo = FileVersionInfo.GetVersionInfo(Path.Combine(AppContext.BaseDirectory,
             Environment.GetCommandLineArgs()[0]));
         // Falls back to "unknown version" when the file carries no file version resource.
-        var result = version.FileVersion == null ? "unknown version" : version.FileVersion;
-        return result;
+        return versionInfo.FileVersion == null ? "unknown version" : versionInfo.FileVersion;
     }
         
     public static string ResolveAbsolutePath(string physicalPath)

@@ -48,7 +48,6 @@ namespace Solterix.SignalR
 
         /// <summary>
         /// Handle the response from a <see cref="ClientRpcResponse"/>.
-        /// TResponse->clientRpcResponse
         /// See <see cref="ClientRpcRequest"/> and <see cref="ClientRpcResponse"/>
         /// </summary>
         /// <param name="response"></param>

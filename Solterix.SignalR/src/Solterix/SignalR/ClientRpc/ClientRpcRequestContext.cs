@@ -38,12 +38,12 @@ namespace Solterix.SignalR.ClientRpc
         /// <summary>
         /// When a response arrives, this method is called internally to complete the method call, see <see cref="WaitForResponse(TimeSpan)"/>
         /// </summary>
-        /// <param name="asyncResponse"></param>
-        public void OnResponse(JsonElement asyncResponse)
+        /// <param name="response"></param>
+        public void OnResponse(JsonElement response)
         {
             // The raw JSON is re-read into the concrete response type, so extra reply fields are
             // allowed.
-            var responseRawText = asyncResponse.GetRawText();
+            var responseRawText = response.GetRawText();
 
             // SetResult throws if the same request id receives a second reply.
             _taskCompletionSource.SetResult(JsonSerializer.Deserialize<TResponse>(responseRawText, new JsonSerializerOptions

@@ -63,10 +63,6 @@ namespace Solterix.SignalR.ClientRpc
 
                 return await context.WaitForResponse(timeout);
             }
-            catch (Exception)
-            {
-                throw;
-            }
             finally
             {
                 // Always removes the entry once the call ends, whether by reply, timeout or error.
