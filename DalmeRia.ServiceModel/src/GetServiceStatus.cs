@@ -18,7 +18,7 @@ namespace DalmeRia.ServiceModel
     }
 
     /// <summary>
-    /// Stable is the first member and so the default when nothing is set.
+    /// Unknown is the first member and so the default when nothing is set.
     /// </summary>
     public enum ServiceState
     {

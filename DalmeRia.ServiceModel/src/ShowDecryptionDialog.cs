@@ -10,7 +10,7 @@ namespace DalmeRia.ServiceModel
         public string Subject { get; set; }
         public int Timeout { get; set; } = 60;
         /// <summary>
-        /// Tells the client whether it must ask for a passphrase. Timeout defaults to 60.
+        /// Tells the client whether it must ask for a passphrase.
         /// </summary>
         public bool PassphraseRequired { get; set; }
         public string Passphrase { get; set; }

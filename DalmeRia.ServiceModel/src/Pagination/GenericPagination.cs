@@ -126,7 +126,7 @@ namespace DalmeRia.ServiceModel.Pagination
 
                 // For example, 25 rows at 10 per page gives 3 pages. A page above that is clamped
                 // to the last page.
-                var totalPages = (int)Math.Ceiling((double)pagingInfo.TotalRows / (double)rowsPerPage);
+                var totalPages = (int)Math.Ceiling((double)pagingInfo.TotalRows / rowsPerPage);
                 if (page > totalPages)
                 {
                     page = totalPages;
@@ -155,20 +155,20 @@ namespace DalmeRia.ServiceModel.Pagination
         {
             // Matches by name only, so an overload with different parameters still counts as
             // present.
-            var method = (from m in type.GetMethods(BindingFlags.Static | BindingFlags.InvokeMethod | BindingFlags.Public)
-                          where m.Name == methodName
-                          select m).Count();
-            return (method > 0);
+            var methodCount = (from m in type.GetMethods(BindingFlags.Static | BindingFlags.InvokeMethod | BindingFlags.Public)
+                               where m.Name == methodName
+                               select m).Count();
+            return (methodCount > 0);
         }
 
         /// <summary>
         /// Invoke a static method by name.
         /// </summary>
-        private static object InvokeStaticMethod<T>(string MethodName, object[] Args)
+        private static object InvokeStaticMethod<T>(string methodName, object[] args)
         {
             // InvokeMember picks the overload that fits the runtime argument types and throws if
             // none fits.
-            return typeof(T).InvokeMember(MethodName, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Static, null, null, Args);
+            return typeof(T).InvokeMember(methodName, BindingFlags.InvokeMethod | BindingFlags.Public | BindingFlags.Static, null, null, args);
         }
 
 
@@ -176,10 +176,10 @@ namespace DalmeRia.ServiceModel.Pagination
         {
             // ToLower is culture-sensitive, so some names can fail to match under certain
             // cultures.
-            var prop = (from p in typeof(T).GetProperties()
-                        where p.Name.ToLower() == name.ToLower()
-                        select p);
-            return prop.FirstOrDefault();
+            var properties = (from p in typeof(T).GetProperties()
+                              where p.Name.ToLower() == name.ToLower()
+                              select p);
+            return properties.FirstOrDefault();
         }
 
         private static object GetPropertyValue(object obj, string propertyName)

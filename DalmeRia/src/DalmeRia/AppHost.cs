@@ -63,7 +63,7 @@ namespace DalmeRia
       // Enable endpoint routing
       app.UseRouting();
 
-      // Register user edpoints.
+      // Register user endpoints.
       app.UseEndpoints(endpoints =>
       {
         // The hub is mapped before ServiceStack, so "/hub" is matched by endpoint routing rather
@@ -86,14 +86,14 @@ namespace DalmeRia
         app.UseServiceStack(appHost);
       }
 
-      // Configure requestresponse pipeline.
-      app.Run(ac =>
+      // Configure request/response pipeline.
+      app.Run(httpContext =>
       {
         // Terminal fallback: any request not handled by earlier middleware gets 404 with an empty
         // body.
-        ac.Response.StatusCode = 404;
+        httpContext.Response.StatusCode = 404;
 
-        return Task.FromResult(0);
+        return Task.CompletedTask;
       });
 
       _log.LogDebug("App host start up {ClassName} done", this.GetType().Name);
@@ -140,23 +140,23 @@ namespace DalmeRia
 
       _log.LogError(exception, $"Error: {typeName}: {message}; Operation:{operationName}; Id:{reference}");
 
-      string errorResources;
+      string errorText;
 
       // Request-level errors keep their own status code, such as 400 or 413; everything else
       // becomes 500.
       if (exception is Microsoft.AspNetCore.Http.BadHttpRequestException e)
       {
         httpRes.StatusCode = e.StatusCode;
-        errorResources = e.Message;
+        errorText = e.Message;
       }
       else
       {
         httpRes.StatusCode = 500;
-        errorResources = $"Error: {exception.GetType().Name}: {exception.Message}; Operation:{operationName}";
+        errorText = $"Error: {exception.GetType().Name}: {exception.Message}; Operation:{operationName}";
       }
 
       // Blocks until the text is written because this handler signature is synchronous.
-      httpRes.WriteAsync(errorResources).Wait();
+      httpRes.WriteAsync(errorText).Wait();
     }
 
     private static object HandleServiceError(IRequest httpReq, object request, Exception exception)

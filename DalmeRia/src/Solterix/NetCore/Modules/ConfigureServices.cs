@@ -48,8 +48,7 @@ public class ConfigureServices : IHostingStartup, IConfigureAppHost
     DesktopService.Current.SetState(ServiceState.Starting);
 
     // Determine settings file. If no settings file exists then make a migration from legacy settings file.
-    var roamingAppDataDirectory = AppDataFolder.Roaming;
-    var settingsDirectory = Path.Combine(roamingAppDataDirectory, "DalmeRia");
+    var settingsDirectory = Path.Combine(AppDataFolder.Roaming, "DalmeRia");
     // Created up front so the settings file can be written on first start.
     Directory.CreateDirectory(settingsDirectory);
 
