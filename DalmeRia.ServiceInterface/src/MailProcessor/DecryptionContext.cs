@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using MimeKit;
+using Org.BouncyCastle.Bcpg;
 using Fennedor.Client.Transport;
 using Fennedor.Client.Utils;
 
@@ -64,8 +65,8 @@ namespace DalmeRia.ServiceInterface.MailProcessor
 
       if ((head[0] & 0x80) != 0)
       {
-        var tag = (head[0] & 0x40) != 0 ? head[0] & 0x3f : (head[0] >> 2) & 0x0f;
-        return tag == 1 || tag == 3 || tag == 10;
+        var tag = (PacketTag)((head[0] & 0x40) != 0 ? head[0] & 0x3f : (head[0] >> 2) & 0x0f);
+        return tag == PacketTag.PublicKeyEncryptedSession || tag == PacketTag.SymmetricKeyEncryptedSessionKey || tag == PacketTag.Marker;
       }
 
       return Encoding.ASCII.GetString(head, 0, length).TrimStart().StartsWith(ArmorHeader, StringComparison.Ordinal);

@@ -43,7 +43,7 @@ public static class ApplicationBuilderExtensions
                     ctx.Context.Response.GetTypedHeaders().CacheControl = new Microsoft.Net.Http.Headers.CacheControlHeaderValue()
                     {
                         Public = true,
-                        MaxAge = TimeSpan.FromDays(0)
+                        MaxAge = TimeSpan.Zero
                     };
                 }
             }
@@ -77,7 +77,7 @@ public static class ApplicationBuilderExtensions
                 ctx.Context.Response.GetTypedHeaders().CacheControl = new Microsoft.Net.Http.Headers.CacheControlHeaderValue()
                 {
                     Public = true,
-                    MaxAge = TimeSpan.FromDays(0)
+                    MaxAge = TimeSpan.Zero
                 };
             }
         };
